@@ -1,0 +1,183 @@
+using System;
+using System.ComponentModel;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using FiscalProto;
+using MKinderLink.Model;
+
+namespace MKinderLink.Entities
+{
+    public class Rubro : BaseEntity
+    {
+        [Category("0- Datos")]
+        [DisplayName("Código")]
+        [ReadOnly(true)]
+        [Description("Código del rubro. No se puede cambiar una vez dado de alta.")]
+        public override int Codigo { get; set; }
+
+        [Category("0- Datos")]
+        [DisplayName("Nombre")]
+        [Description("Nombre descriptivo")]
+        public override string Nombre { get; set; }
+
+        [Browsable(false)]
+        public override string Observaciones { get { return ""; } }
+
+
+        [Category("Varios")]
+        [DisplayName("Usa Balanza")]
+        [Description("Indica si los artículos que reportan a este rubro se pueden o no vender usando la tecla de 'balanza'. El artículo tiene que estar configurado como de venta al peso.")]
+        [TypeConverter(typeof(SiNoConverter))]
+        public bool Balanza { get; set; }
+
+        public Rubro()
+        {
+            Nombre = string.Empty;
+            Balanza = false;
+        }
+
+        public override void SetField(string name, string val)
+        {
+            switch (name)
+            {
+                case "cod": Codigo = Int32.Parse(val); break;
+                case "nombre": Nombre = val; break;
+                case "balanza": Balanza = (val != "f"); break;
+                default: break;
+            }
+        }
+
+        public override string GetField(string name)
+        {
+            switch (name)
+            {
+                case "cod": return Codigo.ToString();
+                case "nombre": return Nombre.Trim();
+                case "balanza": return (Balanza ? "t" : "f");
+            }
+            return "";
+        }
+
+    }
+
+    public class Serializer
+    {
+        FileID dbt;
+        List<FieldData> fields;
+
+        public BaseEntity Get(string itemData)
+        {
+            BaseEntity item = null;
+
+            switch (dbt)
+            {
+                case FileID.Plu:
+                    item = new Plu();
+                    break;
+                case FileID.Cliente:
+                    item = new Cliente();
+                    break;
+                case FileID.Cajero:
+                    item = new Cajero();
+                    break;
+                case FileID.MPago:
+                    item = new MPago();
+                    break;
+                case FileID.Rubros:
+                    item = new Rubro();
+                    break;
+                default:
+                    throw new NotSupportedException();
+            }
+
+            int i = 0;
+            bool quoted = false;
+            StringBuilder sb = new StringBuilder();
+            for (int c = 0; c < itemData.Length; c++)
+            {
+                char ch = itemData[c];
+                if (ch == 65533) ch = 'ñ'; // Yo no endiendo por qué el programa no puede manejar correctamente los caracteres no ASCII
+
+                bool last = (c + 1 >= itemData.Length);
+
+                if (quoted)
+                {
+                    if (ch == '"')
+                    {
+                        quoted = false;
+                        if (last && i < fields.Count)
+                        {
+                            item.SetField(fields[i++].Name, sb.ToString());
+                            sb.Clear();
+                        }
+                    }
+                    else if (ch == '\\')
+                    {
+                        ch = itemData[++c];
+                        sb.Append(ch);
+                    }
+                    else
+                        sb.Append(ch);
+                }
+                else
+                {
+                    if (ch == '"')
+                        quoted = true;
+                    else if (last || ch == ',')
+                    {
+                        if (i >= fields.Count)
+                            break;
+
+                        FieldData field = fields[i++];
+
+                        if (last)
+                            sb.Append(ch);
+                        item.SetField(field.Name, sb.ToString());
+                        sb.Clear();
+                    }
+                    else
+                        sb.Append(ch);
+                }
+            }
+
+            return item;
+        }
+
+        public string Set(BaseEntity entity)
+        {
+            StringBuilder ret = new StringBuilder();
+
+            foreach (FieldData field in fields)
+            {
+                string val = entity.GetField(field.Name);
+
+                if (ret.Length > 0)
+                    ret.Append(',');
+
+                ret.Append(val);
+            }
+
+            return ret.ToString();
+        }
+
+        public Serializer(FileID dbt, string structure)
+        {
+            this.dbt = dbt;
+
+            fields = new List<FieldData>();
+
+            foreach (string s in structure.Split(','))
+            {
+                string[] nfo = s.Split(' ');
+                fields.Add(new FieldData() { Name = nfo[0], DBType = nfo[1] });
+            }
+        }
+    }
+
+    public class FieldData
+    {
+        public string Name;
+        public string DBType;
+    }
+}
