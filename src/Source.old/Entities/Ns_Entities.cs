@@ -72,16 +72,16 @@ namespace MKinderLink.Entities
 
             switch (dbt)
             {
-                case FileID.Plu:
+                case FileID.Plus:
                     item = new Plu();
                     break;
-                case FileID.Cliente:
+                case FileID.Clientes:
                     item = new Cliente();
                     break;
-                case FileID.Cajero:
+                case FileID.Cajeros:
                     item = new Cajero();
                     break;
-                case FileID.MPago:
+                case FileID.MPagos:
                     item = new MPago();
                     break;
                 case FileID.Rubros:
