@@ -112,7 +112,7 @@ namespace MKinderLink
                     invalido = registro;
                 }
             }
-            this.Listar(invalido);
+            this.Listar(invalido ?? this.Seleccionado);
         }
 
         private void Borrar()
