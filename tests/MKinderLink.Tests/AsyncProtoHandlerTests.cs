@@ -29,7 +29,7 @@ namespace MKinderLink.Tests
 
             Impresora.Proto.Dispatch(tabla, r => respuesta = r);
 
-            Assert.Equal("21,10.5,27,0,0", ((Bases_de_Datos.CMD_DBTabla.Salida)respuesta).datos);
+            Assert.Equal("21,10.5,27,0,10", ((Bases_de_Datos.CMD_DBTabla.Salida)respuesta).datos);
         }
 
         [Fact]

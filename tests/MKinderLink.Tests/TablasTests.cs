@@ -90,9 +90,10 @@ namespace MKinderLink.Tests
         {
             TypeConverter iva = Conversor<Plu>("TasaIva");
 
-            Assert.Equal(new[] { "Exento", "21%", "10.5%", "27%" }, iva.GetStandardValues().Cast<string>());
+            Assert.Equal(new[] { "Exento", "21%", "10.5%", "27%", "10%" }, iva.GetStandardValues().Cast<string>());
             Assert.Equal("10.5%", iva.ConvertToString(2));
             Assert.Equal(3, iva.ConvertFromString("27%"));
+            Assert.Equal(5, iva.ConvertFromString("10%"));
         }
 
         [Fact]

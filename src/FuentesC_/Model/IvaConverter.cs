@@ -25,7 +25,7 @@ namespace MKinderLink.Model
                 {
                     used[tasa] = true;
                     string s = tasa.ToString("0.###", CultureInfo.InvariantCulture);
-                    while (s.EndsWith("0"))
+                    while (s.Contains(".") && s.EndsWith("0"))
                         s = s.Substring(0, s.Length - 1);
                     if (s.EndsWith("."))
                         s = s.Substring(0, s.Length - 1);
