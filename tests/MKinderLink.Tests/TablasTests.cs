@@ -41,6 +41,13 @@ namespace MKinderLink.Tests
 
             Assert.Contains("2,Ana Muñoz,4321,t", Impresora.Tabla("cajero"));
             Assert.False(ana.Modified);
+
+            Cajero supervisor = (Cajero)DBDefinition.Cajeros.Todos[0];
+            supervisor.Nombre = "Pérez, Juan \"Supervisor\"";
+            DBDefinition.Cajeros.Save(supervisor);
+            Cajero leido = (Cajero)DBDefinition.Cajeros.Serializer.Get(Impresora.Tabla("cajero")[1]);
+            Assert.Equal(supervisor.Nombre, leido.Nombre);
+            Assert.Equal(1234, leido.Clave);
         }
 
         [Fact]

@@ -155,6 +155,9 @@ namespace MKinderLink.Entities
                 if (ret.Length > 0)
                     ret.Append(',');
 
+                // Entre comillas, como los lee Get, si el valor tiene comas, comillas o barras
+                if (val.IndexOfAny(new char[] { ',', '"', '\\' }) >= 0)
+                    val = "\"" + val.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
                 ret.Append(val);
             }
 
