@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using MKinderLink.Entities;
 using Xunit;
@@ -25,7 +26,19 @@ namespace MKinderLink.Tests
             Assert.Equal("30-71234567-1", pena.NumeroDocum);
             Assert.Equal(CliTipoResp.Inscripto, pena.Responsabilidad);
             Assert.Equal("Ana Muñoz", ((Cajero)DBDefinition.Cajeros.Todos[1]).Nombre);
-            Assert.Equal(MPagoTipo.T_Credito, ((MPago)DBDefinition.MPagos.Todos[1]).Tipo);
+
+            // Sin impresora la descarga falla; al volver, los medios de pago llegan todos
+            DBDefinition mpagos = DBDefinition.MPagos;
+            Directory.Move(Impresora.Memoria, Impresora.Memoria + ".fuera");
+            try
+            {
+                Assert.ThrowsAny<IOException>(() => mpagos.Todos);
+            }
+            finally
+            {
+                Directory.Move(Impresora.Memoria + ".fuera", Impresora.Memoria);
+            }
+            Assert.Equal(MPagoTipo.T_Credito, ((MPago)mpagos.Todos[1]).Tipo);
             Assert.True(((Rubro)DBDefinition.Rubros.Todos[1]).Balanza);
         }
 

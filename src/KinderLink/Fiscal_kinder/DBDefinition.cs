@@ -142,16 +142,17 @@ namespace MKinderLink
                 {
                     if (todos == null)
                     {
-                        todos = new ArrayList();
+                        ArrayList lista = new ArrayList();
                         string[] regs = new DBDownloader(Proto.Proto).Do(DBType).Split('\n');
                         foreach (string sz in regs)
                         {
                             if (sz.Length > 0)
                             {
                                 object entity = Serializer.Get(sz);
-                                todos.Add(entity);
+                                lista.Add(entity);
                             }
                         }
+                        todos = lista;
                     }
                 }
                 return todos;
