@@ -6,8 +6,6 @@ namespace MKinderLink
 {
     public class DBDefinition
     {
-
-
         public static KinderLink.AsyncProtoHandler Proto { get; set; }
 
         public static DBDefinition Plus
@@ -62,7 +60,6 @@ namespace MKinderLink
             DBType = dbt;
             FiscalProto.Bases_de_Datos.CMD_DBInfo nfo = new FiscalProto.Bases_de_Datos.CMD_DBInfo();
 
-
             switch (dbt)
             {
                 case FileID.Plus:
@@ -84,15 +81,11 @@ namespace MKinderLink
                     throw new NotImplementedException();
             }
 
-            string enc;
-            SHelper.ToHexaCommand(nfo, out enc);
-
             Proto.ExecuteSync(nfo);
 
             Structure = nfo.Output.estructura;
             Serializer = new Serializer(dbt, Structure);
         }
-
 
         public void Save(BaseEntity data)
         {
@@ -119,15 +112,8 @@ namespace MKinderLink
                     return;
             }
 
-
-
             p.Input.Data = Serializer.Set(data);
             Proto.ExecuteSync(p);
-
-
-
-
-
 
             data.Modified = false;
         }
@@ -205,7 +191,6 @@ namespace MKinderLink
                 default:
                     throw new NotImplementedException();
             }
-
 
             Proto.ExecuteSync(p);
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-
-
-
 using System.Globalization;
+
 namespace MKinderLink
 {
     public static class GenTablas

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Reflection;
 
 using FiscalProto;
-using Dbg = System.Diagnostics.Debug;
 
 namespace KinderLink
 {

@@ -24,7 +24,7 @@ namespace MKinderLink.Model
             }
             else if (value is int)
             {
-                return (value as int?).ToString();
+                return value.ToString();
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }
