@@ -90,9 +90,9 @@ namespace KinderLink
         {
             CheckDisposed();
 
-            TaskBag bag = new TaskBag() { Command = cmd, ProcessAnswer = proc, ReportErrorsToo = sendErrorsToo };
+            TaskBag task = new TaskBag() { Command = cmd, ProcessAnswer = proc, ReportErrorsToo = sendErrorsToo };
 
-            ExecuteCommandInternal(bag);
+            ExecuteCommandInternal(task);
 
             if (onEnd != null)
                 onEnd();
@@ -102,25 +102,25 @@ namespace KinderLink
         {
             CheckDisposed();
 
-            TaskBag bag = new TaskBag() { CmdText = cmd };
+            TaskBag task = new TaskBag() { CmdText = cmd };
 
-            ExecuteCommandInternal(bag);
+            ExecuteCommandInternal(task);
         }
 
         public void ExecuteSync(CMD_Generic cmd)
         {
             CheckDisposed();
 
-            TaskBag bag = new TaskBag() { Command = cmd };
+            TaskBag task = new TaskBag() { Command = cmd };
 
-            ExecuteCommandInternal(bag);
+            ExecuteCommandInternal(task);
         }
 
-        bool ExecuteCommandInternal(TaskBag cmd)
+        bool ExecuteCommandInternal(TaskBag task)
         {
             bool err = false;
 
-            Action<bool> handlePrinterError = ph.LowPaper;
+            Action<bool> previousLowPaper = ph.LowPaper;
 
             if (StartProcessing != null)
             {
@@ -135,24 +135,24 @@ namespace KinderLink
 
             try
             {
-                if (cmd.Command == null)
+                if (task.Command == null)
                 {
-                    err = !ph.ExchangePacket(cmd.CmdText);
+                    err = !ph.ExchangePacket(task.CmdText);
                     if (err) DoReportError(ph.LastError);
                 }
                 else
                 {
-                    MOutput outp = ph.ExchangePacket(cmd.Command);
+                    MOutput outp = ph.ExchangePacket(task.Command);
 
                     if (outp == null)
                     {
-                        if (cmd.ReportErrorsToo && cmd.ProcessAnswer != null)
-                            cmd.ProcessAnswer(null);
+                        if (task.ReportErrorsToo && task.ProcessAnswer != null)
+                            task.ProcessAnswer(null);
                         else
                         {
-                            PropertyInfo p = cmd.Command.OutputObject.GetType().GetProperty("ErrorCode");
+                            PropertyInfo p = task.Command.OutputObject.GetType().GetProperty("ErrorCode");
                             err = true;
-                            DoReportError(p.GetValue(cmd.Command.OutputObject, null) as string);
+                            DoReportError(p.GetValue(task.Command.OutputObject, null) as string);
                         }
                     }
                     else if (outp.ErrorCodeInt != 0)
@@ -160,8 +160,8 @@ namespace KinderLink
                         err = true;
                         DoReportError(outp.ErrorCode);
                     }
-                    else if (cmd.ProcessAnswer != null)
-                        cmd.ProcessAnswer(outp);
+                    else if (task.ProcessAnswer != null)
+                        task.ProcessAnswer(outp);
                 }
 
                 if (ph.Log != null)
@@ -176,7 +176,7 @@ namespace KinderLink
                 DoReportError(ex.Message);
             }
 
-            ph.LowPaper = handlePrinterError;
+            ph.LowPaper = previousLowPaper;
 
             if (EndProcessing != null)
             {
