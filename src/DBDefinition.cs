@@ -134,8 +134,7 @@ namespace MKinderLink
                         {
                             if (sz.Length > 0)
                             {
-                                object entity = Serializer.Get(sz);
-                                lista.Add(entity);
+                                lista.Add(Serializer.Get(sz));
                             }
                         }
                         todos = lista;
